@@ -1,0 +1,82 @@
+using System;
+using System.Net.Http;
+using Argon.Models.Entities.GestionePod;
+using Argon.Models.FornitureModel.Output;
+using Argon.Utils;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Argon.Pages
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class NewSelfReadingPage : ContentPage
+	{
+		Models.FornitureModel.Output.Record record;
+		string Type;
+		/// <summary>
+		/// Shows one supply point, chosen by record.TP_Punto: electricity (LUCE) gets the three
+		/// band entries, anything else gets the single gas entry.
+		/// </summary>
+		public NewSelfReadingPage(Record record)
+		{
+			InitializeComponent();
+			try
+			{
+				this.record = record;
+				Type = record.TP_Punto;
+				ID.Text = record.POD;
+				Indirizzo.Text = record.IndirizzoFornitura;
+				Date.Format = "dd/MM/yyyy";
+			} catch(Exception e) {
+				DisplayAlert("Error", "There's something wrong with the data, please contact support team", "Ok");
+				// On a bad record the alert is not awaited and Type may stay null, so the page
+				// falls through to the gas layout below.
+				return;
+			}
+
+			//INIT
+			if(Type == Constants.TipoFornitura.LUCE) {
+				Layout_EE.IsVisible = true;
+				Layout_GAS.IsVisible = false;
+			} else {
+				Layout_EE.IsVisible = false;
+				Layout_GAS.IsVisible = true;
+			}
+		}
+
+		/// <summary>
+		/// Entries are parsed with double.Parse under the current culture, so an empty or
+		/// non-numeric field throws here.
+		/// </summary>
+		async void Handle_Clicked(object sender, System.EventArgs e)
+		{
+			if(Type == Constants.TipoFornitura.LUCE) {
+				var b = new Models.NewAutoletturaEEModel.Input {
+					CodicePunto = record.CodPunto,
+					DataLettura = Date.Date.ToString("dd/MM/yyyy"),
+					FasciaF1 = double.Parse(F1.Text),
+					FasciaF2 = double.Parse(F2.Text),
+					FasciaF3 = double.Parse(F3.Text),
+					Token =  Utilities.Decrypt(Xamarin.Forms.Application.Current.Properties[Constants.Properties.TOKEN].ToString())
+				};
+				// The reply text is shown as is, and the modal page is popped afterwards whatever
+				// the reply says.
+				var response = await (App.restManager.setNewAutoletturaEE(b));
+				await DisplayAlert("", response, "OK");
+				await Navigation.PopModalAsync();
+			} else {
+				var b = new Models.NewAutoletturaGASModel.Input {
+					CodicePunto = record.CodPunto,
+					DataLettura = Date.Date.ToString("dd/MM/yyyy"),
+					Segnante = double.Parse(Segnante.Text),
+					Token = Utilities.Decrypt(Xamarin.Forms.Application.Current.Properties[Constants.Properties.TOKEN].ToString())
+				};
+				var response = await (App.restManager.setNewAutoletturaGAS(b));
+				await DisplayAlert("", response, "OK");
+				await Navigation.PopModalAsync();
+			}
+
+		}
+	}
+}
