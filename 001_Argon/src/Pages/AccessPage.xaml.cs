@@ -88,7 +88,7 @@ namespace Argon.Pages
 
                 // Execution continues when esitoDatiCliente is null; only the loader is hidden
                 // early.
-                String esitoDatiCliente = await App.restManager.getDatiCliente(codCliente);
+                DatiClienteModel.Output esitoDatiCliente = await App.restManager.getDatiCliente(codCliente);
                 if (esitoDatiCliente == null)
                 {
                     Utilities.HideLoader();

@@ -1,4 +1,3 @@
-using Argon.Models.AttivaClienteWhiteLabelResponse;
 using Argon.Popup;
 using Argon.Utils;
 using Rg.Plugins.Popup.Services;

@@ -7,9 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microcharts;
 using SkiaSharp;
-using Argon.Models.ConsumiFornituraEEModel;
 using Argon.Models;
-using Argon.Models.ConsumiFornituraGASModel;
 using Argon.SlideUpMenu;
 using Argon.Utils;
 

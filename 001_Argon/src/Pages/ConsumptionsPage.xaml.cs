@@ -1,6 +1,6 @@
-using Argon.Constants;
+using static Argon.Constants;
 using Argon.Custom;
-using Argon.Models.FornitureModel;
+using static Argon.Models.FornitureModel;
 using Argon.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,5 @@
 using System;
-using Argon.Models.DatiFornituraModel;
+using static Argon.Models.DatiFornituraModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SlideOverKit;

@@ -1,13 +1,8 @@
 using Argon.Custom;
-using Argon.Models.FornitureModel;
 using Argon.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Argon.Constants.Resources;
-using Argon.Constants;
 using System.Collections.Generic;
-using static Argon.Constants.SystemConstants;
-using static Argon.Constants.RemoteQueryStrings;
 using SlideOverKit;
 using System;
 using Microcharts;
@@ -15,7 +10,6 @@ using Microcharts.Forms;
 using SkiaSharp;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Services;
-using Argon.Models.LocalRelevanceEventModel;
 
 namespace Argon.Pages
 {

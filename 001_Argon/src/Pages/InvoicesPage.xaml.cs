@@ -1,6 +1,5 @@
-using Argon.Api;
 using Argon.Custom;
-using Argon.Models.FornitureModel;
+using static Argon.Models.FornitureModel;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

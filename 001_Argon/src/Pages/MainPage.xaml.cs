@@ -6,10 +6,8 @@ using Argon.PopupMenu;
 using Argon.Custom;
 using Newtonsoft.Json;
 using Argon.Utils;
-using Argon.Services;
 using Argon.Models;
 using Plugin.FirebasePushNotification;
-using Argon.Localization;
 
 namespace Argon.Pages
 {

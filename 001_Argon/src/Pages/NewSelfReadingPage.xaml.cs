@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
-using Argon.Models.Entities.GestionePod;
-using Argon.Models.FornitureModel.Output;
+using static Argon.Models.FornitureModel.Output;
 using Argon.Utils;
 using Newtonsoft.Json;
 using Xamarin.Forms;

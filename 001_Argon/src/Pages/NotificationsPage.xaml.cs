@@ -5,10 +5,7 @@ using SlideOverKit;
 using Argon.SlideUpMenu;
 using Argon.Custom;
 using System.Collections.Generic;
-using Argon.Models.ElencoNotificheModel;
-using Argon.Models.LetturaNotificaModel;
-using Argon.Models.GetFIPushNotification;
-using Argon.Models.SetFIPushNotification;
+using static Argon.Models.ElencoNotificheModel;
 
 namespace Argon.Pages
 {

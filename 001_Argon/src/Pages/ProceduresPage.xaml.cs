@@ -1,6 +1,5 @@
 using Argon.Custom;
 using Argon.Models;
-using Argon.Services;
 using Argon.SlideUpMenu;
 using Argon.Utils;
 using SlideOverKit;

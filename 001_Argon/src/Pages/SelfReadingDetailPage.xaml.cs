@@ -2,7 +2,7 @@ using System;
 
 using Xamarin.Forms;
 
-using Argon.Models.FornitureModel.Output;
+using static Argon.Models.FornitureModel.Output;
 using Xamarin.Essentials;
 
 namespace Argon.Pages

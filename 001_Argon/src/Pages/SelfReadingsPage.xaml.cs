@@ -1,5 +1,4 @@
 using Argon.Custom;
-using Argon.Enums;
 using Argon.Utils;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -1,5 +1,5 @@
 using System;
-using Argon.Models.DatiFatturaModel.Output;
+using static Argon.Models.DatiFatturaModel.Output;
 using Argon.Pages;
 using Argon.Utils;
 using Rg.Plugins.Popup.Services;

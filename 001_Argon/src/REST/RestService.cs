@@ -1295,7 +1295,7 @@ namespace Argon.REST
         /// Changes the password during registration. The flag tells success apart from failure. The
         /// string is the server message, the error text or the exception message.
         /// </summary>
-        public async Task<(bool result, string messaggio)> SetCambioPasswordRegister(CambioPasswordRegisterModel.Input input)
+        public async Task<(bool, string)> SetCambioPasswordRegister(CambioPasswordRegisterModel.Input input)
         {
             try
             {
@@ -1328,7 +1328,7 @@ namespace Argon.REST
         /// Checks a client for white-label activation. On success, the second value is the e-mail
         /// address from the reply.
         /// </summary>
-        public async Task<(bool result, string message)> SetCheckClienteWhiteLabel(CheckClienteWhiteLabel.Input input)
+        public async Task<(bool, string)> SetCheckClienteWhiteLabel(CheckClienteWhiteLabel.Input input)
         {
             try
             {
@@ -1360,7 +1360,7 @@ namespace Argon.REST
         /// <summary>
         /// Activates a white-label client. Returns the flag and the server message.
         /// </summary>
-        public async Task<(bool result, string message)> SetAttivaClienteWhiteLabel(AttivaClienteWhiteLabel.Input input)
+        public async Task<(bool, string)> SetAttivaClienteWhiteLabel(AttivaClienteWhiteLabel.Input input)
         {
             try
             {
@@ -1392,7 +1392,7 @@ namespace Argon.REST
         /// <summary>
         /// Confirms white-label activation. Same tuple contract as SetAttivaClienteWhiteLabel.
         /// </summary>
-        public async Task<(bool result, string message)> SetConfermaAttivazioneWhiteLabel(ConfermaAttivazioneWhiteLabel.Input input)
+        public async Task<(bool, string)> SetConfermaAttivazioneWhiteLabel(ConfermaAttivazioneWhiteLabel.Input input)
         {
             try
             {

@@ -5,7 +5,7 @@ using Argon.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static Constants;
+using static Argon.Constants;
 
 namespace Argon.SlideUpMenu
 {
