@@ -9,7 +9,6 @@ namespace Microcharts
     public class Entry
     {
         public Entry(float value) => Value = value;
-
         public float Value { get; }
         public string Label { get; set; }
         public string ValueLabel { get; set; }
@@ -28,8 +27,7 @@ namespace Microcharts
 
         public void Draw(SKCanvas canvas, int width, int height)
         {
-            if (canvas == null) throw new ArgumentNullException(nameof(canvas));
-            canvas.Clear(BackgroundColor);
+            (canvas ?? throw new ArgumentNullException(nameof(canvas))).Clear(BackgroundColor);
             DrawContent(canvas, width, height);
         }
 
@@ -72,6 +70,7 @@ namespace Microcharts
                         else line.LineTo(points[i]);
                     }
                     var colors = entries.Select(e => e.Color).ToArray();
+                    SKShader Gradient(SKColor[] c) => SKShader.CreateLinearGradient(new SKPoint(points[0].X, 0), new SKPoint(points[points.Length - 1].X, 0), c, null, SKShaderTileMode.Clamp);
                     if (LineAreaAlpha > 0)
                     {
                         using (var area = new SKPath(line))
@@ -80,14 +79,13 @@ namespace Microcharts
                             area.LineTo(points[points.Length - 1].X, bottom);
                             area.LineTo(points[0].X, bottom);
                             area.Close();
-                            fill.Shader = SKShader.CreateLinearGradient(new SKPoint(points[0].X, 0), new SKPoint(points[points.Length - 1].X, 0),
-                                colors.Select(c => c.WithAlpha(LineAreaAlpha)).ToArray(), null, SKShaderTileMode.Clamp);
+                            fill.Shader = Gradient(colors.Select(c => c.WithAlpha(LineAreaAlpha)).ToArray());
                             canvas.DrawPath(area, fill);
                         }
                     }
                     using (var stroke = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = LineSize, IsAntialias = true, StrokeCap = SKStrokeCap.Round })
                     {
-                        stroke.Shader = SKShader.CreateLinearGradient(new SKPoint(points[0].X, 0), new SKPoint(points[points.Length - 1].X, 0), colors, null, SKShaderTileMode.Clamp);
+                        stroke.Shader = Gradient(colors);
                         canvas.DrawPath(line, stroke);
                     }
                 }

@@ -1,7 +1,6 @@
 // Stand-in for the Plugin.FirebasePushNotification library, which is not available here: only the members the app uses, plus hooks for the host to raise events.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Plugin.FirebasePushNotification
 {
@@ -9,23 +8,9 @@ namespace Plugin.FirebasePushNotification
     public delegate void FirebasePushNotificationDataEventHandler(object source, FirebasePushNotificationDataEventArgs e);
     public delegate void FirebasePushNotificationResponseEventHandler(object source, FirebasePushNotificationResponseEventArgs e);
 
-    public class FirebasePushNotificationTokenEventArgs : EventArgs
-    {
-        public FirebasePushNotificationTokenEventArgs(string token) => Token = token;
-        public string Token { get; }
-    }
-
-    public class FirebasePushNotificationDataEventArgs : EventArgs
-    {
-        public FirebasePushNotificationDataEventArgs(IDictionary<string, object> data) => Data = data;
-        public IDictionary<string, object> Data { get; }
-    }
-
-    public class FirebasePushNotificationResponseEventArgs : EventArgs
-    {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data) => Data = data;
-        public IDictionary<string, object> Data { get; }
-    }
+    public class FirebasePushNotificationTokenEventArgs : EventArgs { public FirebasePushNotificationTokenEventArgs(string token) => Token = token; public string Token { get; } }
+    public class FirebasePushNotificationDataEventArgs : EventArgs { public FirebasePushNotificationDataEventArgs(IDictionary<string, object> data) => Data = data; public IDictionary<string, object> Data { get; } }
+    public class FirebasePushNotificationResponseEventArgs : EventArgs { public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data) => Data = data; public IDictionary<string, object> Data { get; } }
 
     public interface IFirebasePushNotification
     {
@@ -37,15 +22,12 @@ namespace Plugin.FirebasePushNotification
         event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
     }
 
-    /// <summary>In-process push service: a random token per instance, a topic list, and methods the host calls to simulate the cloud.</summary>
+    // In-process push service: a random token per instance, a topic list, and methods the host calls in place of the cloud.
     public class FirebasePushNotificationStandIn : IFirebasePushNotification
     {
         readonly List<string> topics = new List<string>();
-
         public string Token { get; private set; } = NewToken();
-
         public string[] SubscribedTopics { get { lock (topics) return topics.ToArray(); } }
-
         public event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
         public event FirebasePushNotificationDataEventHandler OnNotificationReceived;
         public event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
@@ -56,28 +38,17 @@ namespace Plugin.FirebasePushNotification
             lock (topics) if (!topics.Contains(topic)) topics.Add(topic);
         }
 
-        public void RefreshToken()
-        {
-            Token = NewToken();
-            OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(Token));
-        }
-
-        public void RaiseNotificationReceived(IDictionary<string, object> data) =>
-            OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data ?? new Dictionary<string, object>()));
-
-        public void RaiseNotificationOpened(IDictionary<string, object> data) =>
-            OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data ?? new Dictionary<string, object>()));
-
-        static string NewToken() => string.Concat(Enumerable.Range(0, 4).Select(_ => Guid.NewGuid().ToString("N")));
+        public void RefreshToken() { Token = NewToken(); OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(Token)); }
+        public void RaiseNotificationReceived(IDictionary<string, object> data) => OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data ?? new Dictionary<string, object>()));
+        public void RaiseNotificationOpened(IDictionary<string, object> data) => OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data ?? new Dictionary<string, object>()));
+        static string NewToken() => Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
     }
 
     public static class CrossFirebasePushNotification
     {
         static FirebasePushNotificationStandIn current = new FirebasePushNotificationStandIn();
-
         public static IFirebasePushNotification Current => current;
-
-        /// <summary>A fresh instance (new token, no topics, no handlers), for the host's new start.</summary>
+        // A fresh instance (new token, no topics, no handlers), for the host's new start.
         public static void Reset() => current = new FirebasePushNotificationStandIn();
     }
 }

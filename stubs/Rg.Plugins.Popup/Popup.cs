@@ -3,28 +3,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Interfaces.Animations;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 
-namespace Rg.Plugins.Popup.Enums
-{
-    public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
-}
+namespace Rg.Plugins.Popup.Enums { public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom } }
 
-namespace Rg.Plugins.Popup.Interfaces.Animations
-{
-    public interface IPopupAnimation { }
-}
+namespace Rg.Plugins.Popup.Interfaces.Animations { public interface IPopupAnimation { } }
 
 namespace Rg.Plugins.Popup.Animations
 {
-    /// <summary>Describes the slide in and out; nothing animates without a renderer.</summary>
-    public class MoveAnimation : IPopupAnimation
+    // Describes the slide in and out; nothing animates without a renderer.
+    public class MoveAnimation : Interfaces.Animations.IPopupAnimation
     {
         public MoveAnimationOptions PositionIn { get; set; } = MoveAnimationOptions.Bottom;
         public MoveAnimationOptions PositionOut { get; set; } = MoveAnimationOptions.Bottom;
@@ -39,7 +29,7 @@ namespace Rg.Plugins.Popup.Pages
     {
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
         public bool HasSystemPadding { get; set; } = true;
-        public IPopupAnimation Animation { get; set; } = new Animations.MoveAnimation();
+        public Interfaces.Animations.IPopupAnimation Animation { get; set; } = new Animations.MoveAnimation();
     }
 }
 
@@ -48,8 +38,7 @@ namespace Rg.Plugins.Popup.Contracts
     public interface IPopupNavigation
     {
         IReadOnlyList<PopupPage> PopupStack { get; }
-        /// <summary>Raised after each push or pop.</summary>
-        event EventHandler StackChanged;
+        event EventHandler StackChanged; // raised after each push or pop
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
         Task PopAllAsync(bool animate = true);
@@ -61,47 +50,36 @@ namespace Rg.Plugins.Popup.Services
     public static class PopupNavigation
     {
         static readonly PopupNavigationImpl instance = new PopupNavigationImpl();
-
-        public static IPopupNavigation Instance => instance;
-
-        /// <summary>Empties the stack (without Disappearing) and drops the StackChanged handlers, for the host's new start.</summary>
+        public static Contracts.IPopupNavigation Instance => instance;
+        // Empties the stack (without Disappearing) and drops the StackChanged handlers, for the host's new start.
         public static void Reset() => instance.Reset();
     }
 
-    /// <summary>Popups stacked over the app's top page; all work runs on the main thread.</summary>
-    class PopupNavigationImpl : IPopupNavigation
+    // Popups stacked over the app's top page; the work always runs on the main thread.
+    class PopupNavigationImpl : Contracts.IPopupNavigation
     {
         readonly List<PopupPage> stack = new List<PopupPage>();
-
         public event EventHandler StackChanged;
-
         public IReadOnlyList<PopupPage> PopupStack { get { lock (stack) return stack.ToArray(); } }
 
-        internal void Reset()
-        {
-            lock (stack) stack.Clear();
-            StackChanged = null;
-        }
+        internal void Reset() { lock (stack) stack.Clear(); StackChanged = null; }
 
         public Task PushAsync(PopupPage page, bool animate = true) => OnMainThread(() =>
         {
             if (page == null) throw new ArgumentNullException(nameof(page));
-            lock (stack) if (stack.Contains(page)) throw new InvalidOperationException("The page is already in the PopupStack.");
+            if (PopupStack.Contains(page)) throw new InvalidOperationException("The page is already in the PopupStack.");
             var main = Application.Current?.MainPage;
             page.Parent = Application.Current;
             page.IsPlatformEnabled = true;
-            // The popup pushes onto the navigation of the page it covers.
+            // The popup navigates on the page it covers.
             var top = main?.Navigation.ModalStack.LastOrDefault() ?? main;
-            if (top != null && page.Navigation is NavigationProxy proxy) proxy.Inner = top.Navigation;
+            if (top != null && page.Navigation is Xamarin.Forms.Internals.NavigationProxy proxy) proxy.Inner = top.Navigation;
             lock (stack) stack.Add(page);
             page.SendAppearing();
             StackChanged?.Invoke(this, EventArgs.Empty);
         });
 
-        public Task PopAsync(bool animate = true) => OnMainThread(() =>
-        {
-            if (!PopTop()) throw new InvalidOperationException("No page in the PopupStack.");
-        });
+        public Task PopAsync(bool animate = true) => OnMainThread(() => { if (!PopTop()) throw new InvalidOperationException("No page in the PopupStack."); });
 
         public Task PopAllAsync(bool animate = true) => OnMainThread(() => { while (PopTop()) { } });
 
@@ -121,17 +99,9 @@ namespace Rg.Plugins.Popup.Services
 
         static Task OnMainThread(Action work)
         {
-            if (!Device.IsInvokeRequired)
-            {
-                try { work(); return Task.CompletedTask; }
-                catch (Exception e) { return Task.FromException(e); }
-            }
             var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            Device.BeginInvokeOnMainThread(() =>
-            {
-                try { work(); done.SetResult(true); }
-                catch (Exception e) { done.SetException(e); }
-            });
+            void Run() { try { work(); done.SetResult(true); } catch (Exception e) { done.SetException(e); } }
+            if (Device.IsInvokeRequired) Device.BeginInvokeOnMainThread(Run); else Run();
             return done.Task;
         }
     }
@@ -141,6 +111,6 @@ namespace Rg.Plugins.Popup.Extensions
 {
     public static class NavigationExtensions
     {
-        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) => PopupNavigation.Instance.PopAsync(animate);
+        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) => Services.PopupNavigation.Instance.PopAsync(animate);
     }
 }
