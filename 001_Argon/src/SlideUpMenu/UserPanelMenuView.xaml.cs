@@ -24,7 +24,7 @@ namespace Argon.SlideUpMenu
             MenuOrientations = SlideOverKit.MenuOrientation.RightToLeft;
             BackgroundColor = Color.FromRgb(0xa5, 0xaf, 0xb6);
             // Same grey as the menu background, at half opacity, for the view behind the menu.
-            BackgroundViewColor = new Color(165.0, 175.0, 182.0, 0.5);
+            BackgroundViewColor = new Color(165 / 255.0, 175 / 255.0, 182 / 255.0, 0.5);
 
             if (Device.RuntimePlatform == Device.Android)
             {
