@@ -699,6 +699,7 @@ namespace Argon.REST
                     filePath = Path.Combine(baseFilePath, IDDocumento + ".pdf");
                     fileStream = File.Open(filePath, FileMode.Create);
                     await response.Content.CopyToAsync(fileStream);
+                    fileStream.Close();
                     await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(filePath) });
                 }
                 else
@@ -766,6 +767,7 @@ namespace Argon.REST
                     filePath = Path.Combine(baseFilePath, IDTicket + "." + Utilities.GetExtensionFromMIME(contentType));
                     fileStream = File.Open(filePath, FileMode.Create);
                     await response.Content.CopyToAsync(fileStream);
+                    fileStream.Close();
                     await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(filePath) });
                 }
                 else
