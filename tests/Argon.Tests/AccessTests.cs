@@ -105,13 +105,7 @@ namespace Argon.Tests
         public void Registration_ChecksCustomer_Activates_ConfirmsTemporaryPassword_SetsNewOne_AndSignsIn()
         {
             using var app = new Driver();
-            app.Tap("Accedi");
-            app.Wait<AccessPage>();
-            app.Tap("Primo accesso");
-            app.Wait<RegistrationPage>();
-            app.Fill("CodCliente", "C1003");
-            app.Fill("CF", "BNCGLI85M41F205X");
-            app.Tap("REGISTRATI");
+            Register(app, "BNCGLI85M41F205X");
             app.Wait<ConfirmRegistrationPage>();
             Assert.Equal("giulia.bianchi@example.it", app.Named<Entry>("Email").Text);
 
@@ -133,13 +127,7 @@ namespace Argon.Tests
         public void Registration_WrongCfShowsPortalMessage_InvalidEmailRefused_TempPasswordLinkOpensCheckForm()
         {
             using var app = new Driver();
-            app.Tap("Accedi");
-            app.Wait<AccessPage>();
-            app.Tap("Primo accesso");
-            app.Wait<RegistrationPage>();
-            app.Fill("CodCliente", "C1003");
-            app.Fill("CF", "RSSMRA80A01H501U");
-            app.Tap("REGISTRATI");
+            Register(app, "RSSMRA80A01H501U");
             AssertAlert(app.WaitAlert(1), "Errore", "Codice cliente e codice fiscale / partita IVA non corrispondono a nessun cliente");
             Assert.IsType<RegistrationPage>(app.Page);
 
@@ -159,6 +147,18 @@ namespace Argon.Tests
             var check = app.Wait<CheckPasswordPage>();
             Assert.True(check.FindByName<Grid>("Layout_CheckPassword").IsVisible);
             Assert.False(check.FindByName<Grid>("Layout_ChangePassword").IsVisible);
+        }
+
+        /// <summary>From the first screen, asks for the first access of C1003 with <paramref name="cf"/>.</summary>
+        static void Register(Driver app, string cf)
+        {
+            app.Tap("Accedi");
+            app.Wait<AccessPage>();
+            app.Tap("Primo accesso");
+            app.Wait<RegistrationPage>();
+            app.Fill("CodCliente", "C1003");
+            app.Fill("CF", cf);
+            app.Tap("REGISTRATI");
         }
 
         static void AssertAlert(Host.Alert alert, string title, string message)
