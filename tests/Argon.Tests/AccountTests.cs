@@ -128,6 +128,12 @@ namespace Argon.Tests
             Assert.Equal(Path.Combine(FileSystem.CacheDirectory, "7002.png"), Launcher.OpenedFiles[0]);
             var attachment = Read(app, c => (string)c.Cases.Single(x => (int)x["ID_PRATICA"] == 7002)["attachment"]["base64"]);
             Assert.Equal(Convert.FromBase64String(attachment), File.ReadAllBytes(Launcher.OpenedFiles[0]));
+
+            // No case from 03/12/2026 on: the list empties instead of keeping the earlier rows.
+            ((IVisualElementController)from).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            from.Date = new DateTime(2026, 12, 3);
+            ((IVisualElementController)from).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            Assert.True(app.Host.RunUntil(() => Rows<ProcedureItem>(list).Count == 0), "the earlier cases stayed");
         }
 
         [Fact]

@@ -121,6 +121,10 @@ namespace Argon.Tests
 
             Downloads(app, "5005", () => Driver.Click(RowButton(rows[3])));
             Downloads(app, "5008", () => Driver.Click(RowButton(rows[0])));
+
+            // No bill from December on: the list empties instead of keeping the earlier rows.
+            Pick(page.FindByName<DatePicker>("DateFrom"), new DateTime(2026, 12, 1));
+            Rows<InvoiceItem>(app, page, 0);
         }
 
         [Fact]
@@ -149,9 +153,14 @@ namespace Argon.Tests
 
             var today = DateTime.Today.ToString("dd/MM/yyyy");
             Assert.False(Open<NewSelfReadingPage>(app, "AGGIUNGI").FindByName<StackLayout>("Layout_EE").IsVisible);
+            app.Tap("SALVA");
+            var refused = app.WaitAlert();
+            Assert.Equal(("Errore", "Inserire una lettura valida"), (refused.Title, refused.Message));
+            app.Host.Settle();
+            Assert.IsType<NewSelfReadingPage>(app.Page);
             app.Fill("Segnante", "3900");
             app.Tap("SALVA");
-            Assert.Equal($"Autolettura del {today} registrata correttamente", app.WaitAlert().Message);
+            Assert.Equal($"Autolettura del {today} registrata correttamente", app.WaitAlert(2).Message);
             rows = Rows<SelfReadingItem>(app, app.Wait<SelfReadingSelected>(), 6);
             Assert.Equal((today, "IN LAVORAZIONE"), (rows[0].Date, rows[0].Status));
             lock (app.Portal.State.Sync) Assert.Equal("3900", (string)app.Portal.State.Customer(Driver.Customer).Supplies[1].Readings.Last()["SEGNANTE"]);
@@ -196,6 +205,10 @@ namespace Argon.Tests
             Pick(page.FindByName<DatePicker>("DateFrom"), new DateTime(2025, 12, 1));
             entries = Entries(app, page, "07/26");
             Assert.Equal(("12/25", 8), (entries[0].Label, entries.Count));
+            // Up to June the peak is 253 kWh (12/25), below the 277 of 07/26: the scale shrinks with it.
+            Pick(page.FindByName<DatePicker>("DateTo"), new DateTime(2026, 6, 1));
+            Entries(app, page, "06/26");
+            Assert.Equal(2 * 253f, page.FindByName<Microcharts.Forms.ChartView>("Chart").Chart.MaxValue);
 
             app.TapImage("LeftArrow.png");
             app.Wait<ConsumptionsPage>();

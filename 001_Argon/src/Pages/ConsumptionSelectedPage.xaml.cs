@@ -100,6 +100,7 @@ namespace Argon.Pages
             // A fresh LineChart per load, so entries and settings from the previous load do not
             // carry over; it also rereads the two chart colours from application resources.
             InitChart();
+            maxValue = 0;
 
             if (Type == Constants.TipoFornitura.LUCE)
             {

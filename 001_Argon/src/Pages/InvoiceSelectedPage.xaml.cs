@@ -65,12 +65,12 @@ namespace Argon.Pages
 
         void LoadData()
         {
-            // A null or empty result leaves the previous list and picker dates untouched, so a
-            // date filter matching nothing keeps showing the older invoices.
+            // A null result (an error, already shown) leaves the previous list and picker dates
+            // untouched; an empty one empties the list and keeps the picker dates.
             if (result == null) return;
+            ListView.ItemsSource = null;
             if (result.Count == 0) return;
             List<InvoiceItem> pivotItems = new List<InvoiceItem>();
-            ListView.ItemsSource = null;
 
             if (result == null || result.Records == null)
             {

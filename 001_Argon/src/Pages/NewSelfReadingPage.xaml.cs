@@ -45,18 +45,22 @@ namespace Argon.Pages
 		}
 
 		/// <summary>
-		/// Entries are parsed with double.Parse under the current culture, so an empty or
-		/// non-numeric field throws here.
+		/// Entries are parsed under the current culture; an empty or non-numeric field gets an
+		/// error alert and nothing is sent.
 		/// </summary>
 		async void Handle_Clicked(object sender, System.EventArgs e)
 		{
 			if(Type == Constants.TipoFornitura.LUCE) {
+				if(!double.TryParse(F1.Text, out var f1) || !double.TryParse(F2.Text, out var f2) || !double.TryParse(F3.Text, out var f3)) {
+					await DisplayAlert("Errore", "Inserire una lettura valida", "OK");
+					return;
+				}
 				var b = new Models.NewAutoletturaEEModel.Input {
 					CodicePunto = record.CodPunto,
 					DataLettura = Date.Date.ToString("dd/MM/yyyy"),
-					FasciaF1 = double.Parse(F1.Text),
-					FasciaF2 = double.Parse(F2.Text),
-					FasciaF3 = double.Parse(F3.Text),
+					FasciaF1 = f1,
+					FasciaF2 = f2,
+					FasciaF3 = f3,
 					Token =  Utilities.Decrypt(Xamarin.Forms.Application.Current.Properties[Constants.Properties.TOKEN].ToString())
 				};
 				// The reply text is shown as is, and the modal page is popped afterwards whatever
@@ -65,10 +69,14 @@ namespace Argon.Pages
 				await DisplayAlert("", response, "OK");
 				await Navigation.PopModalAsync();
 			} else {
+				if(!double.TryParse(Segnante.Text, out var segnante)) {
+					await DisplayAlert("Errore", "Inserire una lettura valida", "OK");
+					return;
+				}
 				var b = new Models.NewAutoletturaGASModel.Input {
 					CodicePunto = record.CodPunto,
 					DataLettura = Date.Date.ToString("dd/MM/yyyy"),
-					Segnante = double.Parse(Segnante.Text),
+					Segnante = segnante,
 					Token = Utilities.Decrypt(Xamarin.Forms.Application.Current.Properties[Constants.Properties.TOKEN].ToString())
 				};
 				var response = await (App.restManager.setNewAutoletturaGAS(b));

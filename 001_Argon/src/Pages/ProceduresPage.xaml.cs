@@ -49,16 +49,16 @@ namespace Argon.Pages
         }
 
         /// <summary>
-        /// Rebuilds the list from the last fetch. A null or empty result returns before ItemsSource
-        /// is cleared, so the previous rows stay visible when a new date range finds nothing.
+        /// Rebuilds the list from the last fetch. A null result (an error, already shown) keeps the
+        /// previous rows; an empty one empties the list when a new date range finds nothing.
         /// </summary>
         private void LoadData()
         {
             if (results == null) return;
 
-            if (results.Count == 0) return;
-
             ListView.ItemsSource = null;            
+
+            if (results.Count == 0) return;
 
             if (results == null || results.Records == null)
                 return;
