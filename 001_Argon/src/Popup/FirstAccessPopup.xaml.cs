@@ -26,7 +26,8 @@ namespace Argon.Popup
             {
                 // PopAllAsync runs only after the alert is dismissed, so the popup closes once the
                 // user acknowledges success.
-                await DisplayAlert("","Azione eseguita con successo", "OK").ContinueWith(async (arg) => await PopupNavigation.Instance.PopAllAsync());
+                await DisplayAlert("","Azione eseguita con successo", "OK");
+                await PopupNavigation.Instance.PopAllAsync();
             } else
             {
                 await DisplayAlert("Errore", result, "OK");

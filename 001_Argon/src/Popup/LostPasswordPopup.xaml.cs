@@ -29,14 +29,10 @@ namespace Argon.Popup
             if (string.Equals(res, Constants.ServerResponse.SUCCESS, StringComparison.CurrentCultureIgnoreCase))
             {
                 await DisplayAlert("", "Ti abbiamo inviato una e-mail con la password temporanea al tuo indirizzo di posta elettronica.",
-                     "OK").ContinueWith(async(Task arg)=>
-                {
-                    await PopupNavigation.Instance.PopAllAsync(true);
+                     "OK");
+                await PopupNavigation.Instance.PopAllAsync(true);
 
-                });
-
-                // The push does not wait for the PopAllAsync started in the alert's continuation
-                // to finish.
+                // The push runs once the popups are closed.
                 await Navigation.PushModalAsync(new CheckPasswordPage(codCliente, true));
             }
             else
