@@ -86,12 +86,13 @@ namespace Argon.Pages
                 String codCliente = Utilities.Decrypt((Application.Current.Properties[Constants.Properties.COD_CLIENTE].ToString()));
                 String token = Utilities.Decrypt((Application.Current.Properties[Constants.Properties.TOKEN].ToString()));
 
-                // Execution continues when esitoDatiCliente is null; only the loader is hidden
-                // early.
+                // When esitoDatiCliente is null the error is already shown; the loader is hidden and
+                // the user stays here.
                 DatiClienteModel.Output esitoDatiCliente = await App.restManager.getDatiCliente(codCliente);
                 if (esitoDatiCliente == null)
                 {
                     Utilities.HideLoader();
+                    return;
                 }
 
 

@@ -16,11 +16,10 @@ namespace Argon.Pages
         private string CodCliente;
 
 		/// <summary>
-		/// Requires a lowercase letter, an uppercase letter, a digit followed by at least one more
-		/// character, and a non-word character; length 8 or more. "Abcdef1!" passes; "Abcdefg!1"
-		/// fails because its only digit is last.
+		/// Requires a lowercase letter, an uppercase letter, a digit and a non-word character;
+		/// length 8 or more. "Abcdef1!" and "Abcdefg!1" both pass.
 		/// </summary>
-		private string regexPassword = @"^(?=.*[a-z])(?=.*[A-Z])(?=.*\d.)(?=.*\W)[a-zA-Z0-9\S]{8,}$";
+		private string regexPassword = @"^(?=.*[a-z])(?=.*[A-Z])(?=.*\d)(?=.*\W)[a-zA-Z0-9\S]{8,}$";
 
 		public CheckPasswordPage(string codCliente, bool isChangePassword)
         {

@@ -56,8 +56,8 @@ namespace Argon.Pages
 
 		void Go_Back(System.Object sender, System.EventArgs e)
 		{
-			// Shows a new MainPage modally rather than popping this page off the stack.
-			Navigation.PushModalAsync(new MainPage());
+			// MainPage pushed this page modally, so popping it goes back there.
+			Navigation.PopModalAsync();
 		}
 		public void SetPageTitle(string titolo)
 		{

@@ -94,12 +94,14 @@ namespace Argon.Pages
 
         private void LoadData()
         {
-            // With no result or zero records, ItemsSource is left as it was, so the list keeps any
-            // earlier contents.
+            // With no result (an error) ItemsSource is left as it was; zero records empty the list.
             if (this.result == null)
                 return;
             if (this.result.Count == 0)
+            {
+                NotificationsListView.ItemsSource = null;
                 return;
+            }
 
             this.notificationItems = new List<NotificationItem>();
             foreach (Output.Record record in this.result.Records)
